@@ -100,13 +100,13 @@ namespace Codice.Client.Extension
             {
                 if (mHandler != null)
                 {
-                    Hashtable files = new Hashtable();
-                    files["sFile"] = file;
-                    files["sRepo"] = repository;
-                    files["ixBug"] = bugId;
-                    files["sNew"] = changeset.ToString();
-                    files["sPrev"] = prevChangeset.ToString();
-                    mHandler.Cmd("newCheckin", files);
+                    Hashtable args = new Hashtable();
+                    args["sFile"] = file;
+                    args["sRepo"] = repository;
+                    args["ixBug"] = bugId;
+                    args["sNew"] = changeset;
+                    args["sPrev"] = prevChangeset;
+                    mHandler.Cmd("newCheckin", args);
                 }
             }
             catch (Exception ex)

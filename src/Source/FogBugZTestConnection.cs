@@ -6,12 +6,12 @@ namespace Codice.Client.Extension
         {
             FogBugZExtensionConfiguration fbconfig = config as FogBugZExtensionConfiguration;
 
-            IFBApi fbHandler = new FBApi(
+            IFBApi fbApi = new FBApi(
                 fbconfig.HttpUrl + fbconfig.ApiUrl,
                 fbconfig.User,
                 fbconfig.Password);
-            fbHandler.Login(fbconfig.User, fbconfig.Password);
-            fbHandler.Logout();
+            fbApi.Login(fbconfig.User, fbconfig.Password);
+            fbApi.Logout();
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Codice.Client.Extension
     {
         private static readonly ILog mLog = LogManager.GetLogger("extensions");
 
-        IFBApi mHandler;
+        IFBApi mApi;
 
         string mLoginToken = string.Empty;
 
@@ -19,10 +19,10 @@ namespace Codice.Client.Extension
             try
             {
                 string fullUrl = config.HttpUrl + config.ApiUrl;
-                mHandler = new FBApi(fullUrl, config.User, config.Password);
-                if (mHandler != null)
+                mApi = new FBApi(fullUrl, config.User, config.Password);
+                if (mApi != null)
                 {
-                    mHandler.Login(config.User, config.Password);
+                    mApi.Login(config.User, config.Password);
                 }
             }
             catch (Exception ex)
@@ -35,9 +35,9 @@ namespace Codice.Client.Extension
         {
             try
             {
-                if (mHandler != null)
+                if (mApi != null)
                 {
-                    mHandler.Logout();
+                    mApi.Logout();
                 }
             }
             catch (Exception ex)
@@ -53,10 +53,10 @@ namespace Codice.Client.Extension
                 PlasticTask[] tasks = new PlasticTask[ids.Length];
                 string sIds = ExtensionServices.ConcatTaskIds(ids);
 
-                if (mHandler == null)
+                if (mApi == null)
                     return null;
 
-                string xml = mHandler.Search(sIds, "ixBug,sTitle,sStatus,sEvent,sPersonAssignedTo,sLatestTextSummary");
+                string xml = mApi.Search(sIds, "ixBug,sTitle,sStatus,sEvent,sPersonAssignedTo,sLatestTextSummary");
 
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
@@ -98,7 +98,7 @@ namespace Codice.Client.Extension
         {
             try
             {
-                if (mHandler != null)
+                if (mApi != null)
                 {
                     Hashtable args = new Hashtable();
                     args["sFile"] = file;
@@ -106,7 +106,7 @@ namespace Codice.Client.Extension
                     args["ixBug"] = bugId;
                     args["sNew"] = changeset;
                     args["sPrev"] = prevChangeset;
-                    mHandler.Cmd("newCheckin", args);
+                    mApi.Cmd("newCheckin", args);
                 }
             }
             catch (Exception ex)

@@ -95,8 +95,7 @@ namespace Codice.Client.Extension
             if (mHandler == null)
                 return null;
 
-            PlasticTask[] tasks = mHandler.GetTasksById(ids);
-            return tasks;
+            return mHandler.GetTasksById(ids);
         }
 
         public override void OpenTask(string id, string repName)

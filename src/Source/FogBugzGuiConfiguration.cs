@@ -31,7 +31,7 @@ namespace Codice.Client.Extension
 
         protected override string GetRelativeHelpURI()
         {
-            return string.Concat("ExtensionsGuide-EN.htm", "#FogBugz");
+            return "ExtensionsGuide-EN.htm#FogBugz";
         }
     }
 }

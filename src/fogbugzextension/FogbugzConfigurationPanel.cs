@@ -325,7 +325,7 @@ namespace Codice.Client.Extension
             ValidateFields();
 
             FogBugZExtensionConfiguration curConfig = new FogBugZExtensionConfiguration();
-           base.FillCommonFields(curConfig);
+            base.FillCommonFields(curConfig);
             curConfig.HttpUrl = serverTextbox.Text;
             curConfig.User = userTextBox.Text;
             curConfig.Password = passwordTextBox.Text;

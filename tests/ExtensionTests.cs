@@ -124,17 +124,16 @@ namespace Codice.Client.Extension.Tests
         {
             WriteConf("wrong");
             FogBugzGuiConfiguration gui = new FogBugzGuiConfiguration();
-            Control panel = gui.GetConfigurationPanel();
+            BaseConfigurationPanel panel = gui.GetConfigurationPanel();
             Assert.Equal("http://127.0.0.1:" + mPort + "/", Field(panel, "serverTextbox").Text);
             Assert.Equal("dev@example.com", Field(panel, "userTextBox").Text);
             Assert.Equal("wrong", Field(panel, "passwordTextBox").Text);
 
             bool dirty = false;
-            ((BaseConfigurationPanel)panel).ConfigurationDirty += delegate { dirty = true; };
+            panel.ConfigurationDirty += delegate { dirty = true; };
             Field(panel, "passwordTextBox").Text = "secret";
             Assert.True(dirty);
-            FogBugZExtensionConfiguration config =
-                (FogBugZExtensionConfiguration)((BaseConfigurationPanel)panel).GetConfiguration();
+            FogBugZExtensionConfiguration config = (FogBugZExtensionConfiguration)panel.GetConfiguration();
             Assert.Equal("secret", config.Password);
             Assert.Equal("/fogbugz/api.asp", config.ApiUrl);
             Assert.Equal("/fogbugz/default.asp?{0}", config.TaskUrl);
